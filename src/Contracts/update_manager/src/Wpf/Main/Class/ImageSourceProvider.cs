@@ -12,9 +12,9 @@ namespace SellaVia.Update.WpfDialog
         {
             _updateImageSources = new List<string>();
             _updateImageSources.Add("/SellaVia.Update.WpfDialog;component/Images/Gradient Ok.ico");
-            _updateImageSources.Add("/SellaVia.Update.WPFDialog;component/Images/Gradient Cancel.ico");
-            _updateImageSources.Add("/SellaVia.Update.WPFDialog;component/Images/dummy.png");
-            _updateImageSources.Add("/SellaVia.Update.WPFDialog;component/Images/Download.ico");
+            _updateImageSources.Add("/SellaVia.Update.WpfDialog;component/Images/Gradient Cancel.ico");
+            _updateImageSources.Add("/SellaVia.Update.WpfDialog;component/Images/dummy.png");
+            _updateImageSources.Add("/SellaVia.Update.WpfDialog;component/Images/Download.ico");
 
         }
 
