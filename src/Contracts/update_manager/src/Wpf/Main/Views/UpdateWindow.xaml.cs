@@ -64,7 +64,7 @@ namespace SellaVia.Update.WpfDialog
         /// </summary>
         /// <param name="version">Current version of the application to be checked.</param>
         /// <returns>Nullable value of boolean</returns>
-        public new bool? ShowDialog(System.Version version)
+        public bool? ShowDialog(System.Version version)
         {
             _viewModel.Version = version;
             _viewModel.ApplicationName = string.Empty;
@@ -79,7 +79,7 @@ namespace SellaVia.Update.WpfDialog
         /// can be retrived from assembly using the following code:
         /// System.Reflection.Assembly.GetEntryAssembly().GetName().Version)</param>
         /// <returns>Nullable value of boolean</returns>
-        public new bool? ShowDialog(string applicationName, System.Version version)
+        public bool? ShowDialog(string applicationName, System.Version version)
         {
             _viewModel.Version = version;
             _viewModel.ApplicationName = applicationName;
